@@ -1,0 +1,25 @@
+using UnityEngine;
+
+[RequireComponent(typeof(UIRoot))]
+public class AdjustUI : MonoBehaviour
+{
+    float m_intialHeight;
+
+    void Start()
+    {
+        UIRoot root = GetComponent<UIRoot>();
+        m_intialHeight = root.manualHeight;
+        AdjustScreen();
+    }
+
+    void AdjustScreen()
+    {
+        float traditionalWidth = 1024;
+        float traditionalHeight = 768;
+
+        float initialAspect = traditionalWidth / traditionalHeight;
+        float realAspect = (float)Screen.width / (float)Screen.height;
+
+        GetComponent<UIRoot>().manualHeight = Mathf.RoundToInt(traditionalHeight * initialAspect / realAspect);
+    }
+}
