@@ -1,0 +1,21 @@
+// Starts one scene: `dotnet run --project example -- SCENE`, then commands on stdin.
+using System;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        if (args.Length == 0 || !Scenes.Builders.ContainsKey(args[0]))
+        {
+            Console.Error.WriteLine("usage: example SCENE, one of: " + string.Join(", ", Scenes.Builders.Keys));
+            return 1;
+        }
+        Scenes.Build(args[0]);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            Host.Command(line);
+        }
+        return 0;
+    }
+}
