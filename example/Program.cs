@@ -14,7 +14,14 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            Host.Command(line);
+            try
+            {
+                Host.Command(line);
+            }
+            catch (ArgumentException e)
+            {
+                Console.WriteLine(e.Message);
+            }
         }
         return 0;
     }

@@ -6,7 +6,6 @@ public static partial class Scenes
     {
         Page(2, 5, "Right", "Drop");
         var background = Obj("Background", 0, 0);
-        background.transform.position = new Vector3(0, 0, 10);
         background.AddComponent<Renderer>();
         var mailbox = Sprite("Mailbox", -300, 200, 150, 150);
         mailbox.AddComponent<CItemsCollector>().Items = new[] { "Mail" };

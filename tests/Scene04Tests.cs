@@ -50,6 +50,7 @@ public class Scene04Tests : SceneTest
         {
             Do("wait 0.1");
         }
+        Assert.Equal(1, Count("game: restarted"));
         Assert.All(Pigs, p => Assert.Equal(0, p.transform.position.y));
         var before = Count("sound: Sink");
         for (var i = 0; i < 50 && Count("sound: Sink") == before; i++)

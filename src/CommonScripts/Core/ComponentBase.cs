@@ -11,11 +11,6 @@ public class AutoSubscriber : MonoBehaviour
         SubscribeComponents();
     }
 
-    private void Update()
-    {
-        SubscribeComponents();
-    }
-
     private void OnDestroy()
     {
         foreach (var component in m_subscribed)
