@@ -10,7 +10,15 @@ public static class Program
             Console.Error.WriteLine("usage: example SCENE, one of: " + string.Join(", ", Scenes.Builders.Keys));
             return 1;
         }
-        Scenes.Build(args[0]);
+        try
+        {
+            Scenes.Build(args[0]);
+        }
+        catch (ArgumentException e)
+        {
+            Console.Error.WriteLine(e.Message);
+            return 1;
+        }
         string line;
         while ((line = Console.ReadLine()) != null)
         {

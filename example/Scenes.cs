@@ -133,7 +133,12 @@ public static partial class Scenes
         uiCamera.AddComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("Gui 2D");
         uiCamera.AddComponent<UICamera>();
 
-        Obj("Server", 0, 0).AddComponent<ServerInteraction>().ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER");
+        var server = Environment.GetEnvironmentVariable("GAME_SERVER");
+        if (string.IsNullOrEmpty(server))
+        {
+            throw new ArgumentException("GAME_SERVER is not set: serve the game-server stand-in first (see README)");
+        }
+        Obj("Server", 0, 0).AddComponent<ServerInteraction>().ServerUrl = server;
         Obj("Main menu", 0, 0).AddComponent<MainMenuController>();
         Obj("App launch", 0, 0).AddComponent<AppLaunchState>();
         Obj("Game info", 0, 0).AddComponent<GameInfo>();
