@@ -13,12 +13,11 @@ public static partial class Scenes
 
         var pig = Obj("Pig", -100, -150);
         pig.AddComponent<SmoothMoves.BoneAnimation>();
-        var run = new AnimationClip { name = "Run" };
-        pig.AddComponent<Animation>().AddClip(run, run.name);
+        pig.AddComponent<Animation>();
         var logic = pig.AddComponent<RunningPigLogic>();
         logic.MailBoneName = "Mail";
         logic.MailPoint = Obj("Mail point", -60, -120, pig).transform;
-        logic.RunClip = run;
+        logic.RunClip = new AnimationClip { name = "Run" };
         logic.Period = 3;
         logic.ChangePeriod = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0.5f));
         logic.ChangeSpeed = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 2));

@@ -16,8 +16,6 @@ public class iTween : MonoBehaviour
         easeInOutSine,
     }
 
-    private static readonly List<iTween> s_running = new List<iTween>();
-
     private Vector3[] m_path;
     private bool m_isLocal;
     private float m_from;
@@ -125,14 +123,12 @@ public class iTween : MonoBehaviour
         tween.m_onUpdateTarget = a.ContainsKey("onupdatetarget") ? (GameObject)a["onupdatetarget"] : target;
         tween.m_onComplete = a.ContainsKey("oncomplete") ? (string)a["oncomplete"] : null;
         tween.m_onCompleteTarget = a.ContainsKey("oncompletetarget") ? (GameObject)a["oncompletetarget"] : target;
-        s_running.Add(tween);
         return tween;
     }
 
-    private static List<iTween> TweensOf(GameObject target)
+    private static iTween[] TweensOf(GameObject target)
     {
-        s_running.RemoveAll(t => t == null);
-        return s_running.FindAll(t => t.gameObject == target);
+        return target.GetComponents<iTween>();
     }
 
     private static float Length(Vector3[] path)
@@ -184,7 +180,6 @@ public class iTween : MonoBehaviour
     private void Finish()
     {
         m_stopped = true;
-        s_running.Remove(this);
         Destroy(this);
     }
 
@@ -230,10 +225,5 @@ public class iTween : MonoBehaviour
         {
             m_onCompleteTarget.SendMessage(m_onComplete, SendMessageOptions.DontRequireReceiver);
         }
-    }
-
-    private void OnDestroy()
-    {
-        s_running.Remove(this);
     }
 }

@@ -49,11 +49,6 @@ namespace UnityEngine
                 return m_states.TryGetValue(name, out state) ? state : m_states[name] = new AnimationState();
             }
         }
-
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            m_states[newName] = new AnimationState();
-        }
     }
 
     public struct Keyframe

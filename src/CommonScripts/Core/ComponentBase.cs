@@ -8,7 +8,11 @@ public class AutoSubscriber : MonoBehaviour
 
     private void Awake()
     {
-        SubscribeComponents();
+        m_subscribed.AddRange(GetComponents<Component>());
+        foreach (var component in m_subscribed)
+        {
+            GEvents.EventBus.Subscribe(component);
+        }
     }
 
     private void OnDestroy()
@@ -19,18 +23,6 @@ public class AutoSubscriber : MonoBehaviour
         }
 
         m_subscribed.Clear();
-    }
-
-    private void SubscribeComponents()
-    {
-        foreach (var component in GetComponents<Component>())
-        {
-            if (!m_subscribed.Contains(component))
-            {
-                m_subscribed.Add(component);
-                GEvents.EventBus.Subscribe(component);
-            }
-        }
     }
 }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GEvents;
 using UnityEngine;
 
-[RequireComponent(typeof(AutoSubscriber))]
 public class OtherGamesDataProvider2 : MonoBehaviour
 {
     [Serializable]
