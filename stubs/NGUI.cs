@@ -44,10 +44,10 @@ public class UICamera : MonoBehaviour
         {
             m_pressed = null;
             m_dragging = false;
-            RaycastHit[] hits = Physics.RaycastAll(GetComponent<Camera>().ScreenPointToRay(mouse));
-            if (hits.Length > 0)
+            RaycastHit hit;
+            if (Physics.Raycast(GetComponent<Camera>().ScreenPointToRay(mouse), out hit))
             {
-                m_pressed = hits[0].collider.gameObject;
+                m_pressed = hit.collider.gameObject;
             }
         }
         else if (Input.GetMouseButton(0))

@@ -14,11 +14,8 @@ public static class AdDisplayController
 
 public class StatManager : MonoBehaviour
 {
-    public int OtherGamesPanelOpened;
-
     public void OtherGamesPanelOpenedEvent()
     {
-        OtherGamesPanelOpened++;
         Debug.Log("stat: other games panel opened");
     }
 }

@@ -8,7 +8,6 @@ namespace SmoothMoves
 {
     public class UserTriggerEvent
     {
-        public string ClipName;
     }
 
     public class BoneAnimation : MonoBehaviour
@@ -44,7 +43,7 @@ namespace SmoothMoves
             {
                 if (m_triggerClips[i] == clip)
                 {
-                    StartCoroutine(FireTrigger(clip, m_triggerDelays[i]));
+                    StartCoroutine(FireTrigger(m_triggerDelays[i]));
                 }
             }
         }
@@ -54,12 +53,12 @@ namespace SmoothMoves
             Debug.Log("bone: " + gameObject.name + " " + bone + (hide ? " hidden" : " shown"));
         }
 
-        private IEnumerator FireTrigger(string clip, float delay)
+        private IEnumerator FireTrigger(float delay)
         {
             yield return new WaitForSeconds(delay);
             foreach (Action<UserTriggerEvent> handler in m_delegates.ToArray())
             {
-                handler(new UserTriggerEvent { ClipName = clip });
+                handler(new UserTriggerEvent());
             }
         }
     }

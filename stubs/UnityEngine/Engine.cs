@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Reflection;
 
 namespace UnityEngine
@@ -28,11 +27,7 @@ namespace UnityEngine
                 again = false;
                 foreach (MonoBehaviour b in Behaviours())
                 {
-                    if (!b.m_awakened && b.gameObject.InScene)
-                    {
-                        b.m_awakened = again = true;
-                        Call(b, "Awake", null, false);
-                    }
+                    again |= Awake(b);
                 }
             }
             foreach (MonoBehaviour b in Behaviours())
@@ -77,6 +72,31 @@ namespace UnityEngine
             m_frame = 0;
             Time.time = 0;
             Input.Clear();
+        }
+
+        // Awake once, for a behaviour of an active object in the scene.
+        internal static bool Awake(Component c)
+        {
+            if (!(c is MonoBehaviour) || c.m_awakened || !c.gameObject.InScene)
+            {
+                return false;
+            }
+            c.m_awakened = true;
+            Call(c, "Awake", null, false);
+            return true;
+        }
+
+        // Once frames run, a component added or instantiated wakes inside the call, as in Unity;
+        // before the first frame the scene is being built and wakes as a loaded scene, all at once.
+        internal static void AwakeAdded(IEnumerable<Component> added)
+        {
+            if (m_frame > 0)
+            {
+                foreach (Component c in added)
+                {
+                    Awake(c);
+                }
+            }
         }
 
         public static void MarkPrefab(GameObject go)
@@ -248,21 +268,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            object[] args = null;
-            ParameterInfo[] parameters = method.GetParameters();
-            if (parameters.Length == 1)
-            {
-                Type type = parameters[0].ParameterType;
-                if (value == null && type.IsValueType)
-                {
-                    value = Activator.CreateInstance(type);
-                }
-                else if (value != null && !type.IsInstanceOfType(value))
-                {
-                    value = Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
-                }
-                args = new[] { value };
-            }
+            object[] args = method.GetParameters().Length == 1 ? new[] { value } : null;
             method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
             return true;
         }
@@ -283,7 +289,7 @@ namespace UnityEngine
                     if (m.Name == name && count <= 1 && !m.IsGenericMethodDefinition)
                     {
                         found = found ?? ((count == 1) == withValue ? m : null);
-                        other = other ?? m;
+                        other = other ?? (count == 0 ? m : null);
                     }
                 }
             }

@@ -23,7 +23,6 @@ namespace UnityEngine
         public Material material
         {
             get { return m_material ?? (m_material = new Material { name = name }); }
-            set { m_material = value; }
         }
     }
 
@@ -94,12 +93,10 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = !(clip is null);
-            if (isPlaying)
+            if (!(clip is null))
             {
                 Console.WriteLine("sound: " + clip.name);
             }
@@ -107,7 +104,6 @@ namespace UnityEngine
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 
@@ -140,6 +136,5 @@ namespace UnityEngine
 
         public string text { get; private set; }
         public string error { get; private set; }
-        public bool isDone { get { return true; } }
     }
 }

@@ -45,7 +45,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
 
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
@@ -121,6 +120,7 @@ namespace UnityEngine
             var component = (Component)Activator.CreateInstance(type, true);
             component.m_gameObject = this;
             m_components.Add(component);
+            Engine.AwakeAdded(new[] { component });
             return component;
         }
 
@@ -309,6 +309,7 @@ namespace UnityEngine
             {
                 CopyFields(c, map[c], c.GetType(), typeof(Component), map);
             }
+            Engine.AwakeAdded(components.ConvertAll(c => (Component)map[c]));
             return (Object)map[original];
         }
 

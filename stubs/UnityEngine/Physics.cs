@@ -46,7 +46,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        // Rays go along z: every enabled collider under the ray's x, y, nearest (smallest z) first.
+        // Rays go along z: every enabled collider under the ray's x, y, in no set order.
         public static RaycastHit[] RaycastAll(Ray ray)
         {
             var hits = new List<Collider>();
@@ -54,7 +54,14 @@ namespace UnityEngine
             {
                 hits.AddRange(Array.FindAll(go.GetComponents<Collider>(), c => c.enabled && c.Overlaps(ray.origin, Vector3.zero)));
             }
-            return hits.OrderBy(c => c.transform.position.z).Select(c => new RaycastHit { collider = c }).ToArray();
+            return hits.Select(c => new RaycastHit { collider = c }).ToArray();
+        }
+
+        // The nearest hit (smallest z).
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+        {
+            hitInfo = RaycastAll(ray).OrderBy(h => h.collider.transform.position.z).FirstOrDefault();
+            return !(hitInfo.collider is null);
         }
     }
 
@@ -69,7 +76,6 @@ namespace UnityEngine
     // Orthographic, 1 world unit = 1 pixel, the screen's centre is the camera's x, y; it looks along +z.
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
         public int cullingMask { get; set; } = -1;
 
         public static Camera main

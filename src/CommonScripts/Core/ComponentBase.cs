@@ -8,10 +8,24 @@ public class AutoSubscriber : MonoBehaviour
 
     private void Awake()
     {
-        m_subscribed.AddRange(GetComponents<Component>());
-        foreach (var component in m_subscribed)
+        SubscribeComponents();
+    }
+
+    // Components added to the object after its Awake are signed up on the next frame.
+    private void Update()
+    {
+        SubscribeComponents();
+    }
+
+    private void SubscribeComponents()
+    {
+        foreach (var component in GetComponents<Component>())
         {
-            GEvents.EventBus.Subscribe(component);
+            if (!m_subscribed.Contains(component))
+            {
+                m_subscribed.Add(component);
+                GEvents.EventBus.Subscribe(component);
+            }
         }
     }
 

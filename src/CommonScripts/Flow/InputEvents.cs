@@ -36,10 +36,10 @@ public class TouchInput : MonoBehaviour
         {
             TouchBegan.Call(new TouchBegan { Position = position });
 
-            var hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition));
-            if (hits.Length > 0)
+            RaycastHit hit;
+            if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit))
             {
-                hits[0].collider.gameObject.SendMessage("Touched", SendMessageOptions.DontRequireReceiver);
+                hit.collider.gameObject.SendMessage("Touched", SendMessageOptions.DontRequireReceiver);
             }
         }
         else if (Input.GetMouseButton(0))
