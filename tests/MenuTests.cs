@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class MenuTests : SceneTest
+public class MenuTests : SceneTest, IClassFixture<GameServer>
 {
     [Fact]
     public void ServerAnswerOpensOtherGamesAndRetriesWhenNetworkReturns()
