@@ -6,7 +6,8 @@ public static partial class Scenes
 {
     static void Scene02()
     {
-        Page(3, 4, "Take", "Right", "Wrong", "Spring");
+        var page = Page(3, 4, "Take", "Right", "Wrong", "Spring");
+        Act<ActionStopGame>(page.GetComponent<Page>().OnGameDone, page);
         var controller = Obj("Game controller", 0, 0);
         var game = controller.AddComponent<GameControllerS2>();
 

@@ -5,7 +5,8 @@ public static partial class Scenes
 {
     static void Scene05()
     {
-        Page(3, 3, "Wow", "Aim", "Throw");
+        var page = Page(3, 3, "Wow", "Aim", "Throw");
+        Act<ActionStopGame>(page.GetComponent<Page>().OnGameDone, page);
         var princess = Sprite("Princess", 0, -150, 100, 250);
         princess.tag = "Princess";
         princess.AddComponent<BoneAnimation>().DefaultClip = "Jump";

@@ -4,7 +4,8 @@ public static partial class Scenes
 {
     static void Scene07()
     {
-        Page(2, 5, "Right", "Drop");
+        var page = Page(2, 5, "Right", "Drop");
+        Act<ActionStopGame>(page.GetComponent<Page>().OnGameDone, page);
         var background = Obj("Background", 0, 0);
         background.AddComponent<Renderer>();
         var mailbox = Sprite("Mailbox", -300, 200, 150, 150);

@@ -19,4 +19,20 @@ public class Scene05Tests : SceneTest
         Assert.Contains("teller icon: wrong", Out.ToString());
         Assert.DoesNotContain("progress: 2/3", Out.ToString());
     }
+
+    [Fact]
+    public void TheThirdCatchEndsTheGameAndNothingMoreHappens()
+    {
+        Play("scene-05", "wait 3.2", "tap 512 634");
+        for (var i = 0; i < 3; i++)
+        {
+            Do("tap 512 634", "wait 3");
+        }
+        Assert.Contains("progress: 3/3\ngame: done", Out.ToString());
+        Assert.EndsWith("game: stopped\n", Out.ToString());
+
+        var played = Out.ToString();
+        Do("tap 512 634", "wait 3");
+        Assert.Equal(played, Out.ToString());
+    }
 }

@@ -15,6 +15,7 @@ public class Page : ComponentBase
 
     public float TellerTime;
     public EventPoint OnTellerStart = new EventPoint();
+    public EventPoint OnGameDone = new EventPoint();
 
     private void Start()
     {
@@ -31,6 +32,9 @@ public class Page : ComponentBase
     private void OnGameIsDone(GameIsDone ev)
     {
         Debug.Log("game: done");
+
+        // On the next frame, once the move that completed the game has played out.
+        Utils.DoWithDelay(this, 0, () => OnGameDone.Raise(gameObject));
     }
 
     [EventHandler]
