@@ -19,7 +19,10 @@ public static class Host
         switch (p[0])
         {
             case "wait":
-                Engine.Run(float.Parse(p[1], CultureInfo.InvariantCulture));
+                for (var i = Math.Max(1, (int)Math.Round(float.Parse(p[1], CultureInfo.InvariantCulture) / Engine.FrameTime)); i > 0; i--)
+                {
+                    Frame();
+                }
                 break;
             case "tap":
                 Tap(Point(p, 1, out next));
@@ -32,16 +35,19 @@ public static class Host
                 Application.internetReachability = p[1] == "on"
                     ? NetworkReachability.ReachableViaLocalAreaNetwork
                     : NetworkReachability.NotReachable;
-                Engine.Frame();
+                Frame();
                 break;
             default:
                 Console.WriteLine("unknown command: " + p[0] + " (wait SECONDS, tap NAME|X Y, drag NAME|X Y NAME|X Y, network on|off)");
-                return;
+                break;
         }
-        if (Scenes.Report != null)
-        {
-            Scenes.Report();
-        }
+    }
+
+    // One frame, then what the player sees of it.
+    private static void Frame()
+    {
+        Engine.Frame();
+        Scenes.Look();
     }
 
     // A point is an object's name (its position on the screen) or screen pixels X Y.
@@ -79,22 +85,22 @@ public static class Host
     {
         Input.mousePosition = at;
         Input.mouseHeld = true;
-        Engine.Frame();
+        Frame();
         Input.mouseHeld = false;
-        Engine.Frame();
+        Frame();
     }
 
     public static void Drag(Vector3 from, Vector3 to)
     {
         Input.mousePosition = from;
         Input.mouseHeld = true;
-        Engine.Frame();
+        Frame();
         for (var i = 1; i <= 10; i++)
         {
             Input.mousePosition = Vector3.Lerp(from, to, i / 10f);
-            Engine.Frame();
+            Frame();
         }
         Input.mouseHeld = false;
-        Engine.Frame();
+        Frame();
     }
 }

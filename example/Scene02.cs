@@ -35,6 +35,7 @@ public static partial class Scenes
         logic.Spear = spear;
 
         var toys = new List<GameObject>();
+        var faces = new List<ToyAnimate>();
         GameObject previous = null;
         for (var i = 1; i <= 3; i++)
         {
@@ -70,6 +71,7 @@ public static partial class Scenes
             }
             animate.Frequncy = 0.3f;
             animate.Cicles = 2;
+            faces.Add(animate);
 
             if (previous == null)
             {
@@ -85,6 +87,19 @@ public static partial class Scenes
             toys.Add(box);
         }
         game.Toys = toys.ToArray();
+        Report = () =>
+        {
+            var shown = new List<string>();
+            foreach (var face in faces)
+            {
+                var frame = System.Array.FindIndex(face.States, f => f.color.a > 0.5f);
+                if (frame >= 0)
+                {
+                    shown.Add(face.transform.parent.name + " frame " + (frame + 1));
+                }
+            }
+            return "toy face: " + (shown.Count > 0 ? string.Join(", ", shown) : "blank");
+        };
 
         var keys = Obj("Keys", 0, 0).AddComponent<KeyAutoConstructor>();
         keys.Keys = new[]

@@ -18,6 +18,9 @@ public static partial class Scenes
             logic.SpeedForSave = 200;
             PlaySound(logic.OnSink, pig, "Splash");
             Message(logic.OnIdle, pig, null, "Play");
+            var water = Obj("Pig" + (i + 1) + " water", x, 0, pig);
+            water.AddComponent<SmoothMoves.BoneAnimation>().DefaultClip = "Sink";
+            Message(logic.OnSink, pig, water, "Play");
             pigs.Add(pig);
         }
 

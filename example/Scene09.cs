@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -73,6 +74,31 @@ public static partial class Scenes
             }
             logic.Categorys.Add(new GameProccesLogicS9.CategoryData { Pictures = pictures });
         }
+
+        // Once the three cases stand on the screen: each one's place, name and picture, and what an open one holds.
+        Report = () =>
+        {
+            var cases = logic.Cases.OrderBy(c => c.Container.position.x).ToList();
+            if (!cases.TrueForAll(c => Mathf.Abs(c.Container.position.x) < 512
+                && System.Math.Max(c.OpenState.GetComponent<exSprite>().color.a, c.CloseState.GetComponent<exSprite>().color.a) > 0.5f))
+            {
+                return "";
+            }
+            var places = new[] { "left", "middle", "right" };
+            var line = "cases:";
+            for (var i = 0; i < cases.Count; i++)
+            {
+                var c = cases[i];
+                var picture = logic.Categorys.Select(k => k.Pictures[logic.Cases.IndexOf(c)]).FirstOrDefault(p => p.color.a > 0.5f);
+                line += (i > 0 ? ", " : " ") + places[i] + " " + c.Container.name + " " + (picture == null ? "" : picture.name);
+                if (c.OpenState.GetComponent<exSprite>().color.a > 0.5f)
+                {
+                    var spring = c.SpringStates.Find(s => s.Obj.activeSelf && s.Obj.GetComponent<exSprite>().color.a > 0.5f);
+                    line += spring == null ? " open, empty" : " open with a " + spring.SpringState.ToString().ToLower() + " spring";
+                }
+            }
+            return line;
+        };
 
         logic.ShowTime = 1;
         logic.HelpPoint = Help();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Scenes
@@ -54,5 +55,18 @@ public static partial class Scenes
         controller.MaximumPigsOnScreen = 3;
         controller.RestartTimer = 1;
         Act<ActionRestartGame>(controller.OnRestart, controllerObj);
+        Report = () =>
+        {
+            var fallen = new List<string>();
+            foreach (PigLogicS11 p in Object.FindObjectsOfType(typeof(PigLogicS11)))
+            {
+                if (p.GetComponent<Collider>().enabled)
+                {
+                    var at = Host.ScreenOf(p.gameObject);
+                    fallen.Add(Logs.Fmt("at {0} {1}", Mathf.RoundToInt(at.x), Mathf.RoundToInt(at.y)));
+                }
+            }
+            return "fallen pigs: " + (fallen.Count > 0 ? string.Join(", ", fallen) : "none");
+        };
     }
 }

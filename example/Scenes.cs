@@ -22,14 +22,31 @@ public static partial class Scenes
         { "puzzle-bird", PuzzleBird },
     };
 
-    // Prints what the player sees that no script prints itself (called after each command).
-    public static Action Report;
+    // What the player sees that no script prints itself, or "" for nothing (read after each frame).
+    public static Func<string> Report;
+    private static string s_seen, s_shown;
+
+    // Prints the Report once it has changed and held for a frame, so never while it moves.
+    public static void Look()
+    {
+        var now = Report == null ? "" : Report();
+        if (now == s_seen && now != s_shown)
+        {
+            if (now != "")
+            {
+                Console.WriteLine(now);
+            }
+            s_shown = now;
+        }
+        s_seen = now;
+    }
 
     public static void Build(string name)
     {
         Engine.Reset();
         UnityEngine.Random.InitState(7);
         Report = null;
+        s_seen = s_shown = null;
         Application.loadedLevel = name == "menu" ? 0 : 1;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         var cam = Obj("Main Camera", 0, 0);
@@ -180,18 +197,9 @@ public static partial class Scenes
             Message(go.AddComponent<CTouchable>().OnTouch, go, panelObj, "Scroll" + button);
         }
 
-        string shown = null;
-        Report = () =>
-        {
-            var now = Logs.Fmt("menu: other games panel {0}, {1} icons, scroll {2}, rate button {3}, ui height {4}",
-                panel.IsOpened ? "open" : "closed", icons.transform.childCount, icons.transform.localPosition.x,
-                rate.GetComponent<Collider>().enabled ? "enabled" : "disabled", root.manualHeight);
-            if (now != shown)
-            {
-                Console.WriteLine(now);
-                shown = now;
-            }
-        };
+        Report = () => Logs.Fmt("menu: other games panel {0}, {1} icons, scroll {2}, rate button {3}, ui height {4}",
+            panel.IsOpened ? "open" : "closed", icons.transform.childCount, icons.transform.localPosition.x,
+            rate.GetComponent<Collider>().enabled ? "enabled" : "disabled", root.manualHeight);
     }
 
     static void Scene03()
@@ -233,11 +241,26 @@ public static partial class Scenes
             Engine.MarkPrefab(bubble);
             game.BubblesPrefabs.Add(bubble);
         }
+        var birds = new List<GameObject>();
         for (var i = 0; i < 6; i++)
         {
             var bird = Sprite("Bird" + (i + 1), -375 + i * 150, -100, 120, 120);
             bird.AddComponent<SmoothMoves.BoneAnimation>();
             bird.AddComponent<Bird01>().BubblePoint = Obj("Bubble point", -375 + i * 150, 0, bird).transform;
+            birds.Add(bird);
         }
+        Report = () =>
+        {
+            var shown = new List<string>();
+            foreach (var bird in birds.FindAll(b => b != null))
+            {
+                var bubble = bird.GetComponentInChildren<Bubble01>();
+                if (bubble != null && bubble.GetComponent<exSprite>().color.a > 0.5f)
+                {
+                    shown.Add(bird.name + " " + bubble.Name);
+                }
+            }
+            return "bubbles: " + (shown.Count > 0 ? string.Join(", ", shown) : "none");
+        };
     }
 }

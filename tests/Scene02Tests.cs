@@ -6,7 +6,8 @@ public class Scene02Tests : SceneTest
     public void SpearMissesTheToyInItsPathAndPassesThePulledOneThenTheNextToyOpens()
     {
         Play("scene-02", "wait 4.05");
-        Assert.Contains("anim: Knight Throw\nteller icon: wrong", Out.ToString());
+        Assert.Contains("teller icon: wrong", Out.ToString());
+        Assert.DoesNotContain("progress", Out.ToString());
         Assert.Equal(0f, Find("Spring2").transform.localScale.y);
         Do("drag Toy1 362 134");
         Assert.Equal(-200f, Find("Toy1").transform.position.y, 1);

@@ -1,34 +1,29 @@
-using System.Reflection;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class Scene09Tests : SceneTest
 {
-    private static GameProccesLogicS9 Logic
+    // Read as the player does: the picture of the case that opened with the spring, then the case
+    // that carries that picture once the shuffled cases stand still.
+    private string SpringCase()
     {
-        get { return Find("Cases").GetComponent<GameProccesLogicS9>(); }
-    }
-
-    // The case that holds the spring is a random choice of the script.
-    private static int SpringCase()
-    {
-        var field = typeof(GameProccesLogicS9).GetField("m_currentCase", BindingFlags.NonPublic | BindingFlags.Instance);
-        return (int)field.GetValue(Logic);
+        var log = Out.ToString();
+        var picture = Regex.Matches(log, @"Case\d (\w+) open with a").Last().Groups[1].Value;
+        return Regex.Match(log.Substring(log.LastIndexOf("sound: CasesShuffle")), @"(Case\d) " + picture).Groups[1].Value;
     }
 
     [Fact]
     public void TheCaseWithTheSpringGivesProgressAnotherTheWrongTeller()
     {
-        Play("scene-09", "wait 4.6");
+        Play("scene-09", "wait 8");
         var right = SpringCase();
-        Assert.Equal(1f, Logic.Cases[right].OpenState.GetComponent<exSprite>().color.a);
-
-        Do("wait 3.5", "tap Case" + ((right + 1) % 3 + 1), "wait 1");
-        Assert.Contains("sound: CasesShuffle", Out.ToString());
+        Do("tap " + new[] { "Case1", "Case2", "Case3" }.First(c => c != right), "wait 1");
         Assert.Contains("teller icon: wrong", Out.ToString());
         Assert.DoesNotContain("progress", Out.ToString());
 
         Do("wait 8");
-        Do("tap Case" + (SpringCase() + 1), "wait 1");
+        Do("tap " + SpringCase(), "wait 1");
         Assert.Contains("teller icon: good", Out.ToString());
         Assert.Contains("progress: 1/2", Out.ToString());
     }
