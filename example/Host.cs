@@ -19,10 +19,7 @@ public static class Host
         switch (p[0])
         {
             case "wait":
-                for (var i = Math.Max(1, (int)Math.Round(float.Parse(p[1], CultureInfo.InvariantCulture) / Engine.FrameTime)); i > 0; i--)
-                {
-                    Frame();
-                }
+                Engine.Run(float.Parse(p[1], CultureInfo.InvariantCulture), Scenes.Look);
                 break;
             case "tap":
                 Tap(Point(p, 1, out next));
@@ -39,7 +36,7 @@ public static class Host
                 break;
             default:
                 Console.WriteLine("unknown command: " + p[0] + " (wait SECONDS, tap NAME|X Y, drag NAME|X Y NAME|X Y, network on|off)");
-                break;
+                return;
         }
     }
 

@@ -54,11 +54,12 @@ namespace UnityEngine
             DestroyQueued();
         }
 
-        public static void Run(float seconds)
+        public static void Run(float seconds, Action afterEachFrame = null)
         {
             for (int i = Math.Max(1, (int)Math.Round(seconds / FrameTime)); i > 0; i--)
             {
                 Frame();
+                afterEachFrame?.Invoke();
             }
         }
 
