@@ -6,14 +6,14 @@ public static partial class Scenes
 {
     static void Scene02()
     {
-        var page = Page(3, 4, "Take", "Right", "Wrong", "Spring");
+        var page = Page(3, 3, "Spring");
         Act<ActionStopGame>(page.GetComponent<Page>().OnGameDone, page);
         var controller = Obj("Game controller", 0, 0);
         var game = controller.AddComponent<GameControllerS2>();
 
         var knight = Sprite("Knight", -430, -120, 120, 200);
         knight.AddComponent<BoneAnimation>().DefaultClip = "Throw";
-        knight.GetComponent<BoneAnimation>().AddUserTrigger("Throw", 0.5f);
+        knight.GetComponent<BoneAnimation>().AddUserTrigger("Throw", 1.1f);
         var logic = knight.AddComponent<KnightLogicS2>();
         logic.StartSpearPosition = Obj("Spear start", -340, -150, knight).transform;
         Message(logic.OnPrepareForThrow, knight, knight, "Play");
@@ -100,7 +100,12 @@ public static partial class Scenes
             }
             return "toy face: " + (shown.Count > 0 ? string.Join(", ", shown) : "blank");
         };
+    }
 
+    // The keys and the lock: one right key among bad ones.
+    static void Keys()
+    {
+        Page(3, 1, "Take", "Right", "Wrong");
         var keys = Obj("Keys", 0, 0).AddComponent<KeyAutoConstructor>();
         keys.Keys = new[]
         {

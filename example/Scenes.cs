@@ -12,6 +12,7 @@ public static partial class Scenes
     {
         { "menu", Menu },
         { "scene-02", Scene02 },
+        { "keys", Keys },
         { "scene-03", Scene03 },
         { "scene-04", Scene04 },
         { "scene-05", Scene05 },

@@ -3,28 +3,30 @@ using Xunit;
 public class Scene02Tests : SceneTest
 {
     [Fact]
-    public void SpearMissesTheToyInItsPathAndPassesThePulledOneThenTheNextToyOpens()
+    public void SpearHitsTheToyLeftInItsPathAndPassesPulledOnesUntilTheThreeAreSaved()
     {
-        Play("scene-02", "wait 4.05");
+        Play("scene-02", "wait 4.3");
         Assert.Contains("teller icon: wrong", Out.ToString());
         Assert.DoesNotContain("progress", Out.ToString());
         Assert.Equal(0f, Find("Spring2").transform.localScale.y);
-        Do("drag Toy1 362 134");
-        Assert.Equal(-200f, Find("Toy1").transform.position.y, 1);
-        Do("wait 1");
-        Assert.Contains("progress: 1/4\nteller icon: good", Out.ToString());
-        Assert.Equal(1f, Find("Spring2").transform.localScale.y, 2);
+        Out.GetStringBuilder().Clear();
+        Play("scene-02", "wait 3.68", "drag Toy1 362 134", "wait 1.62", "drag Toy2 587 134", "wait 1.62", "drag Toy3 812 134", "wait 1");
+        Assert.Contains("progress: 3/3\ngame: done", Out.ToString());
+        Assert.DoesNotContain("teller icon: wrong", Out.ToString());
+        var end = Out.ToString().Length;
+        Do("wait 3");
+        Assert.DoesNotContain("anim: Knight Throw", Out.ToString().Substring(end));
     }
 
     [Fact]
     public void RightKeyIsCollectedWithProgressAndAWrongKeyShowsTheWrongTeller()
     {
-        Play("scene-02", "drag BadKey1 Lock");
+        Play("keys", "drag BadKey1 Lock");
         Assert.Contains("teller icon: wrong", Out.ToString());
         Assert.DoesNotContain("progress", Out.ToString());
         var key = Find("Key");
         Do("drag Key Lock", "wait 0.5");
-        Assert.Contains("progress: 1/4\nteller icon: good", Out.ToString());
+        Assert.Contains("progress: 1/1\ngame: done\nteller icon: good", Out.ToString());
         Assert.False(key.activeSelf);
     }
 
