@@ -13,6 +13,7 @@ public class Scene02Tests : SceneTest
         Play("scene-02", "wait 3.68", "drag Toy1 362 134", "wait 1.62", "drag Toy2 587 134", "wait 1.62", "drag Toy3 812 134", "wait 1");
         Assert.Contains("progress: 3/3\ngame: done", Out.ToString());
         Assert.DoesNotContain("teller icon: wrong", Out.ToString());
+        Assert.Empty(Find("Box1").GetComponents<iTween>());
         var end = Out.ToString().Length;
         Do("wait 3");
         Assert.DoesNotContain("anim: Knight Throw", Out.ToString().Substring(end));

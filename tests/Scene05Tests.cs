@@ -18,6 +18,9 @@ public class Scene05Tests : SceneTest
         Do("tap 512 264", "wait 3");
         Assert.Contains("teller icon: wrong", Out.ToString());
         Assert.DoesNotContain("progress: 2/3", Out.ToString());
+        // Aimed to reach the princess at the end of the flight: the loss is told once.
+        Do("tap " + (Find("Bird").transform.parent.position.x > 0 ? 692 : 332) + " 234", "wait 3");
+        Assert.Equal(2, Out.ToString().Split("teller icon: wrong").Length - 1);
     }
 
     [Fact]

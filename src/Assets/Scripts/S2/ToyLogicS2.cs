@@ -126,7 +126,7 @@ public class ToyLogicS2 : ComponentBase
 
 	private void OnSpringUpComplete()
 	{
-		if (m_targetSpring == PrepareSpringValue)
+		if (m_targetSpring == 0f)
 			return;
 
 		float attenuationK = 2f * Mathf.Abs(Spring.transform.localScale.y - PrepareSpringValue) / Mathf.Abs(MaxSpringValue - MinSpringValue);
@@ -145,7 +145,7 @@ public class ToyLogicS2 : ComponentBase
 
 	private void OnSpringDownComplete()
 	{
-		if (m_targetSpring == PrepareSpringValue)
+		if (m_targetSpring == 0f)
 			return;
 
 		float attenuationK = 2f * Mathf.Abs(Spring.transform.localScale.y - PrepareSpringValue) / Mathf.Abs(MaxSpringValue - MinSpringValue);

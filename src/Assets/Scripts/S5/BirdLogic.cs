@@ -106,6 +106,7 @@ public class BirdLogic : ComponentBase
 		if (colliderInfo.gameObject.tag == "Princess")
 		{
 			//Hits to princess
+			iTween.Stop(gameObject);
 			OnFalse.Raise(gameObject);
 
 			BirdFlyEnd ev = new BirdFlyEnd();
