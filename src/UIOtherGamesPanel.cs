@@ -161,11 +161,11 @@ public class UIOtherGamesPanel : iTweenHelper
         const float rate = 0.3f;
         const float time = 0.5f;
 
-        var veloockedPosition = velocity * rate;
+        var velocityOffset = velocity * rate;
         var rightEnd = m_initialPosition;
         var leftEnd = m_initialPosition - MaxIconIndex * m_hostPanel.IconOffset;
 
-        var newPosition = Mathf.Clamp(transform.localPosition.x + veloockedPosition, leftEnd, rightEnd);
+        var newPosition = Mathf.Clamp(transform.localPosition.x + velocityOffset, leftEnd, rightEnd);
         var iconIndex = GetNearestIconIndex(newPosition, velocity); 
 
         var finalPosition = transform.localPosition;
@@ -182,7 +182,7 @@ public class UIOtherGamesPanel : iTweenHelper
                 }));
     }
 
-    private void ScrollToIconIndex(int iconIndex, iTween.EaseType easyType = iTween.EaseType.easeInOutCubic)
+    private void ScrollToIconIndex(int iconIndex, iTween.EaseType easeType = iTween.EaseType.easeInOutCubic)
     {
         StopMotionIfExists();
 
@@ -207,7 +207,7 @@ public class UIOtherGamesPanel : iTweenHelper
                     "position", finalPosition,
                     "speed", speed,
                     "isLocal", true,
-                    "easetype", easyType,
+                    "easetype", easeType,
                     "movetopath", false,
                     "oncomplete", "OnTweenComplete",
                     "oncompletetarget", gameObject,

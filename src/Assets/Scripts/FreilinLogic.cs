@@ -242,17 +242,17 @@ public class FreilinLogic : ComponentBase
 
     private void DrawParabolla()
     {
-        var stepDistace = 2.0f * Mathf.Abs(ParabollaStartPoint.position.x - m_topVertex.x) / DotCount;		
+        var stepDistance = 2.0f * Mathf.Abs(ParabollaStartPoint.position.x - m_topVertex.x) / DotCount;		
         float leftBreakX = m_topVertex.x;           
 
-        var parterns = GetKoefParabolla();
+        var coefficients = GetKoefParabolla();
 
         if (FreilinSide == 1)
         {
             for (var i = DotCount / 2; i >= -DotCount / 2; --i)
             {
-                var newX = leftBreakX + i * stepDistace;
-                var newY = parterns.x * Mathf.Pow(newX, 2) + parterns.y * newX + parterns.z;
+                var newX = leftBreakX + i * stepDistance;
+                var newY = coefficients.x * Mathf.Pow(newX, 2) + coefficients.y * newX + coefficients.z;
 
                 CreateDot(new Vector3(newX, newY, transform.position.z), DotCount / 2 - i);
             }
@@ -261,8 +261,8 @@ public class FreilinLogic : ComponentBase
         {        
             for (var i = -DotCount / 2; i <= DotCount / 2; ++i)
             {
-                var newX = leftBreakX + i * stepDistace;
-                var newY = parterns.x * Mathf.Pow(newX, 2) + parterns.y * newX + parterns.z;
+                var newX = leftBreakX + i * stepDistance;
+                var newY = coefficients.x * Mathf.Pow(newX, 2) + coefficients.y * newX + coefficients.z;
 
                 CreateDot(new Vector3(newX, newY, transform.position.z), i + DotCount / 2);
             }

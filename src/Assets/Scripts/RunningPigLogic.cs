@@ -37,7 +37,7 @@ public class RunningPigLogic : ComponentBase
     private BoneAnimation m_boneAnim;
     private float m_startTime;
     
-    private AnimationState m_runnignState;
+    private AnimationState m_runningState;
     private float m_storeRunningSpeed;
     
     private float m_gameTime;
@@ -47,8 +47,8 @@ public class RunningPigLogic : ComponentBase
     
     private void Start()
     {            
-        m_runnignState = animation[RunClip.name];
-        m_storeRunningSpeed = m_runnignState.speed;
+        m_runningState = animation[RunClip.name];
+        m_storeRunningSpeed = m_runningState.speed;
         
         m_boneAnim = GetComponent<BoneAnimation>();
     }
@@ -85,7 +85,7 @@ public class RunningPigLogic : ComponentBase
         if (m_startTime > 0.0f)
         {
             var k = ChangeSpeed.Evaluate((Time.time - m_startTime)/m_gameTime);
-            m_runnignState.speed = m_storeRunningSpeed * k;
+            m_runningState.speed = m_storeRunningSpeed * k;
             
             var ev = new SpeedChange
             {

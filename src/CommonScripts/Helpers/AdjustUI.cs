@@ -3,12 +3,12 @@ using UnityEngine;
 [RequireComponent(typeof(UIRoot))]
 public class AdjustUI : MonoBehaviour
 {
-    float m_intialHeight;
+    float m_initialHeight;
 
     void Start()
     {
         UIRoot root = GetComponent<UIRoot>();
-        m_intialHeight = root.manualHeight;
+        m_initialHeight = root.manualHeight;
         AdjustScreen();
     }
 

@@ -269,17 +269,17 @@ public class OtherGamesPanel2 : Singleton<OtherGamesPanel2>
         var ray = curCamera.ScreenPointToRay(ev.Position);
         var hits = Physics.RaycastAll(ray);
 
-        var isOutSidePanel = true;
+        var isOutsidePanel = true;
         foreach (var hit in hits)
         {
             if (hit.collider.gameObject == Background)
             {
-                isOutSidePanel = false;
+                isOutsidePanel = false;
                 break;
             }
         }
 
-        if (isOutSidePanel)
+        if (isOutsidePanel)
         {
             Close();
 

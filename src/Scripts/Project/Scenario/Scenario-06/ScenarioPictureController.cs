@@ -30,7 +30,7 @@ public class ScenarioPictureController : ComponentBase {
 
     private int m_currentShowPicture = 0;
 
-    private List<Vector3> p_storePosition = new List<Vector3>();
+    private List<Vector3> m_storePosition = new List<Vector3>();
 
     private bool m_gameStarted = false;
 
@@ -42,7 +42,7 @@ public class ScenarioPictureController : ComponentBase {
     {
         foreach (GameObjectData data in Objects)
         {
-            p_storePosition.Add(data.DraggedObj.transform.position);
+            m_storePosition.Add(data.DraggedObj.transform.position);
 
             CTouchable touchable = data.DraggedObj.AddComponent<CTouchable>();
 
@@ -157,12 +157,12 @@ public class ScenarioPictureController : ComponentBase {
 
     private void PermutatePicture()
     {
-        p_storePosition = Randomizer.PermutateList(p_storePosition);
+        m_storePosition = Randomizer.PermutateList(m_storePosition);
 
         for (int i = 0; i < Objects.Length; i++)
         {
             GameObjectData data = Objects[i];
-            data.DraggedObj.transform.position = p_storePosition[i];
+            data.DraggedObj.transform.position = m_storePosition[i];
             data.DraggedObj.SendMessage("OnRelocated");
         }
 

@@ -285,13 +285,13 @@ public class GameProccesLogicS9 : ComponentBase
     }
     private void ShowCases(List<exSprite> categoryPicture, bool show, System.Action callback)
     {
-        List<exSprite> m_sprites = new List<exSprite>();
+        List<exSprite> sprites = new List<exSprite>();
         foreach (Case c in Cases)
         {
-            m_sprites.AddRange(c.Base.GetComponentsInChildren<exSprite>());
-            m_sprites.Add(c.CloseState.GetComponent<exSprite>());
+            sprites.AddRange(c.Base.GetComponentsInChildren<exSprite>());
+            sprites.Add(c.CloseState.GetComponent<exSprite>());
         }
-        m_sprites.AddRange(categoryPicture);
+        sprites.AddRange(categoryPicture);
 
         float firstValue = 0f;
         float finalValue = 1f;
@@ -303,7 +303,7 @@ public class GameProccesLogicS9 : ComponentBase
 
         Utils.DoAfter(this, MotionHelper.ChangeLinear(firstValue, finalValue, 0.25f, null, (value) =>
         {
-            foreach (exSprite sprite in m_sprites)
+            foreach (exSprite sprite in sprites)
             {
                 sprite.color = Utils.SetAlpha(sprite.color, value);
             }
@@ -345,12 +345,12 @@ public class GameProccesLogicS9 : ComponentBase
                     break;
             }
 
-            List<exSprite> m_sprites = new List<exSprite>();
-            m_sprites.AddRange(c.Spring.GetComponentsInChildren<exSprite>());
+            List<exSprite> sprites = new List<exSprite>();
+            sprites.AddRange(c.Spring.GetComponentsInChildren<exSprite>());
             Vector3 scaleSpring = c.Spring.localScale; 
             Utils.DoAfter(this, MotionHelper.ChangeLinear(firstValue, finalValue, 0.25f, null, (value) =>
             {
-                foreach (exSprite sprite in m_sprites)
+                foreach (exSprite sprite in sprites)
                 {
                     sprite.color = Utils.SetAlpha(sprite.color, value);
                 }
