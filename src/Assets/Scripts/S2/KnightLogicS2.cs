@@ -19,7 +19,7 @@ public class KnightLogicS2 : ComponentBase
 	private void Start()
 	{
 		BoneAnimation boneAnim = GetComponent<BoneAnimation>();
-		boneAnim.RegisterUserTriggerDelegate(OnThrowArrow);
+		boneAnim.RegisterUserTriggerDelegate(OnThrowSpear);
 	}
 
 	private void ToyActivated()
@@ -27,10 +27,10 @@ public class KnightLogicS2 : ComponentBase
 		OnPrepareForThrow.Raise(gameObject);
 	}
 
-	private void OnThrowArrow(UserTriggerEvent ev)
+	private void OnThrowSpear(UserTriggerEvent ev)
 	{
-		GameObject arrow_instance = (GameObject)Instantiate(Spear, StartSpearPosition.position, StartSpearPosition.rotation);
-		arrow_instance.SendMessage("Throw");
+		GameObject spear = (GameObject)Instantiate(Spear, StartSpearPosition.position, StartSpearPosition.rotation);
+		spear.SendMessage("Throw");
 
 		OnThrow.Raise(gameObject);
 	}

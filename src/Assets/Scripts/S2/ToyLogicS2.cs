@@ -24,7 +24,7 @@ public class ToyLogicS2 : ComponentBase
 	private float m_targetSpring = 0f;
 
 	[EventHandler]
-	private void DoArrow(ActionDoSpear.DoSpear ev)
+	private void DoSpear(ActionDoSpear.DoSpear ev)
 	{
 		m_spearFlying = ev.State;
 	}
