@@ -156,7 +156,7 @@ public class OtherGamesPanel2 : Singleton<OtherGamesPanel2>
         games
             .ForEach(gameData =>
                 {
-                    var icon = icons.Find(ee => ee.Title == gameData.Title);
+                    var icon = icons.Find(existing => existing.Title == gameData.Title);
                     if (icon == null)
                     {
                         var go =
@@ -184,37 +184,36 @@ public class OtherGamesPanel2 : Singleton<OtherGamesPanel2>
 
     private void RepositionIcons()
     {
-        var lineIndex = 0.0f;
-        var column = IconsPerLine;
+        var lineX = 0.0f;
         var startY = OtherGameIconPrefab.transform.localPosition.y;
         var lineY = startY;
 
+        var column = 1;
         var row = 1;
-        var column2 = 1;
         for (var i = 0; i < TotalIcons; i++)
         {
             var obj = GameIconsRoot.GetChild(i);
-            obj.localPosition = new Vector3(lineIndex, lineY);
+            obj.localPosition = new Vector3(lineX, lineY);
 
             switch (IconPositionOrder)
             {
             case IconPositionOrderType.Rows:
-                lineIndex += IconOffset;
-                if (++row > column && column2 < TotalIconLines)
+                lineX += IconOffset;
+                if (++column > IconsPerLine && row < TotalIconLines)
                 {
-                    column2++;
-                    row = 0;
-                    lineIndex = 0;
+                    row++;
+                    column = 0;
+                    lineX = 0;
                     lineY -= IconYOffset;
                 }
                 break;
             case IconPositionOrderType.Columns:
                 lineY -= IconYOffset;
-                if (++column2 > TotalIconLines)
+                if (++row > TotalIconLines)
                 {
                     lineY = startY;
-                    lineIndex += IconOffset;
-                    column2 = 1;
+                    lineX += IconOffset;
+                    row = 1;
                 }
 
                 break;
@@ -232,7 +231,7 @@ public class OtherGamesPanel2 : Singleton<OtherGamesPanel2>
     private void HandleGamesIconLoaded(OtherGamesEvents2.GameIconLoaded ev)
     {
         var icons = new List<OtherGameIcon2>(GameIconsRoot.gameObject.GetComponentsInChildren<OtherGameIcon2>());
-        var icon = icons.Find(ee => ee.Uid == ev.Uid);
+        var icon = icons.Find(existing => existing.Uid == ev.Uid);
         if (icon != null)
         {
             icon.SetIconTexture(ev.TextureIcon);
