@@ -117,7 +117,7 @@ public class UIOtherGamesPanel : iTweenHelper
         m_dragInProgress = true;
         ShowScrollbar(true);
 
-        var iconPages = Mathf.CeilToInt((float)m_hostPanel.IconsPerLine / (float)IconsPerPage);
+        var iconPages = Mathf.CeilToInt((float)m_hostPanel.IconsPerLine / IconsPerPage);
         Scrollbar.barSize = 1.0f / iconPages;
 
         m_velocity = new VelocityCalculator(0.05f, transform.localPosition.x);

@@ -16,7 +16,7 @@ public class FreilinLogic : ComponentBase
     [EventDescription(HandlerRequirement = HandlerRequirementType.Required)]
     public class PrepareForBirdFly : ActionEvent<PrepareForBirdFly>
     {
-        public Int32 Side;
+        public int Side;
     }
     
     [EventDescription(HandlerRequirement = HandlerRequirementType.Required)]
@@ -287,7 +287,7 @@ public class FreilinLogic : ComponentBase
         {
             var dot = (GameObject)Instantiate(DotObj, position, Quaternion.identity);
             var color = dot.GetComponent<exSprite>().color;
-            color.a = Mathf.Abs(((float)number - (float)DotCount) / DotCount) * 1.3f; 
+            color.a = Mathf.Abs(((float)number - DotCount) / DotCount) * 1.3f; 
             dot.GetComponent<exSprite>().color = color;
             
             m_dotList.Add(dot);            

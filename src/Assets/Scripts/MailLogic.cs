@@ -52,8 +52,7 @@ public class MailLogic : ComponentBase
         
         Utils.DoWithDelay(this, 100.0f / 1000.0f, () =>
         {
-            var collecte = GetComponent<CCollectedItem>();
-            collecte.UndoCollect();
+            GetComponent<CCollectedItem>().UndoCollect();
             
             Destroy(gameObject);
         });

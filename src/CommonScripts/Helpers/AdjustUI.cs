@@ -18,7 +18,7 @@ public class AdjustUI : MonoBehaviour
         float traditionalHeight = 768;
 
         float initialAspect = traditionalWidth / traditionalHeight;
-        float realAspect = (float)Screen.width / (float)Screen.height;
+        float realAspect = (float)Screen.width / Screen.height;
 
         GetComponent<UIRoot>().manualHeight = Mathf.RoundToInt(traditionalHeight * initialAspect / realAspect);
     }

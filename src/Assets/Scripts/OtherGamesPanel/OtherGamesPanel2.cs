@@ -180,7 +180,7 @@ public class OtherGamesPanel2 : Singleton<OtherGamesPanel2>
 
     public int TotalIcons { get { return GameIconsRoot.childCount; } }
 
-    public int IconsPerLine { get { return Mathf.CeilToInt((float)TotalIcons / (float)TotalIconLines); } }
+    public int IconsPerLine { get { return Mathf.CeilToInt((float)TotalIcons / TotalIconLines); } }
 
     private void RepositionIcons()
     {

@@ -100,7 +100,7 @@ public class GameProccesLogicS9 : ComponentBase
 
     void Start()
     {
-        Categorys = Randomizer.PermutateList<CategoryData>(Categorys);
+        Categorys = Randomizer.PermutateList(Categorys);
 
         foreach (Case c in Cases)
         {
