@@ -7,7 +7,7 @@ public class ToyAnimate : MonoBehaviour
     public int Cicles;
 
     private int m_currentStates = 0;
-    private int m_currentCicle = 0;
+    private int m_currentCycle = 0;
 
     private void Animate()
     {
@@ -26,9 +26,9 @@ public class ToyAnimate : MonoBehaviour
                             }
                     ));
                     m_currentStates = 0;
-                    m_currentCicle++;
+                    m_currentCycle++;
 
-                    if (m_currentCicle == Cicles)
+                    if (m_currentCycle == Cicles)
                     {
                         return;
                     }
